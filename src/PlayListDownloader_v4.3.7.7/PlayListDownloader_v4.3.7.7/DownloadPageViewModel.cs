@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows;
+using YouViewer;
+
+namespace Downloads {
+	internal static class ClipboardImporter {
+		private static readonly object syncRoot = new object();
+
+		private static int GetDigitCount(int value) {
+			return value.ToString().Length;
+		}
+
+		internal static async void PasteClipboardAsync() {
+			string clipboardText = Clipboard.GetText(TextDataFormat.UnicodeText).Trim();
+			MainViewModel.GetInstance().UrlTextBox = clipboardText;
+
+			if (!UrlUtility.IsUrl(clipboardText) || !clipboardText.StartsWith(ResourceStrings.GetString(17129))) {
+				MessageBox.Show("URLが正しくありません。\r\nコピーした文字列：" + clipboardText, "URLエラー", MessageBoxButton.OK, MessageBoxImage.Error);
+				return;
+			}
+
+			int importedCount = 0;
+			string playlistId = string.Empty;
+			if (UrlUtility.ParseQuery(clipboardText).TryGetValue(ResourceStrings.GetString(16132), out playlistId)) {
+				MessageBoxResult promptResult = MessageBox.Show(ResourceStrings.GetString(17244), ResourceStrings.GetString(17418), MessageBoxButton.YesNo);
+				if (promptResult == MessageBoxResult.Yes) {
+					try {
+						List<PlaylistItem> playlistItems = await PlaylistLoader.GetPlaylistAsync(AppConfig.listUrl + playlistId);
+						int itemCount = GetDigitCount(playlistItems.Count);
+						string countText = ResourceStrings.GetString(17453) + itemCount.ToString();
+						foreach (PlaylistItem item in playlistItems) {
+							importedCount += 1;
+							AddVideo(new VideoInfoViewModel(
+								item.Url,
+								item.Name,
+								MainViewModel.GetInstance().SelectedFormat.ToString(),
+								MainViewModel.GetInstance().SelectedFormat.Extension,
+								MainViewModel.GetInstance().SaveFolder,
+								item.Order.ToString(countText)));
+						}
+					}
+					catch { }
+				}
+			}
+
+			string videoId = string.Empty;
+			string videoTitle = string.Empty;
+			if (importedCount > 0) {
+				return;
+			}
+
+			bool isValidUrl = VideoUrlParser.TryGetVideoId(clipboardText, out videoId);
+			if (!isValidUrl) {
+				MainViewModel mainViewModel = MainViewModel.GetInstance();
+				mainViewModel.UrlTextBox = mainViewModel.UrlTextBox + ResourceStrings.GetString(17456);
+				return;
+			}
+
+			try {
+				videoTitle = await VideoUrlParser.GetTitleAsync(AppConfig.youtubeUrl + videoId);
+				AddVideo(new VideoInfoViewModel(
+					videoTitle,
+					videoId,
+					MainViewModel.GetInstance().SelectedFormat.ToString(),
+					MainViewModel.GetInstance().SelectedFormat.Extension,
+					MainViewModel.GetInstance().SaveFolder));
+			}
+			catch { }
+		}
+
+		private static void AddVideo(VideoInfoViewModel video) {
+			ObservableCollection<VideoInfoViewModel> videoInfos = MainViewModel.GetInstance().VideoInfos;
+			if (video != null) {
+				int index = videoInfos.IndexOf(videoInfos.Where(b => b.Title == video.Title && b.Url == video.Url).FirstOrDefault());
+				if (index > -1) {
+					videoInfos.Move(index, videoInfos.Count - 1);
+					return;
+				}
+
+				videoInfos.Add(video);
+			}
+		}
+	}
+}
