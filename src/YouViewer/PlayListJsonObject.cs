@@ -50,5 +50,21 @@ namespace YouViewer
                 continuationToken = value;
             }
         }
+
+        /// <summary>
+        /// 用来查找下一页 continuation 的文本
+        /// </summary>
+        internal string serialize()
+        {
+            return loadMoreWidgetHtml ?? string.Empty;
+        }
+
+        /// <summary>
+        /// 本页的条目
+        /// </summary>
+        internal string serializeUrlObject()
+        {
+            return contentHtml;
+        }
     }
 }

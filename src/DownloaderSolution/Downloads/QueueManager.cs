@@ -48,22 +48,27 @@ namespace Downloads
                     Task.WaitAll(tasks);
                     MainViewModel.isPlay = false;
                 }
-            foreach (VideoInfoViewModel item in MainViewModel.GetInstance().VideoItems)
+            foreach (VideoInfoViewModel item in MainViewModel.GetInstance().VideoList)
                 if (item.VideoIsDownLoad == 1)
                     item.VideoIsDownLoad = 3;
         }
         //进度条
         static async Task MonitorProgressAsync()
         {
-            int totalSize;
+            int totalSize, totalSpeed;
             while (true)
             {
                 totalSize = 0;
-                foreach (VideoInfoViewModel item in MainViewModel.GetInstance().VideoItems)
+                totalSpeed = 0;
+                foreach (VideoInfoViewModel item in MainViewModel.GetInstance().VideoList)
                     if (item.VideoIsDownLoad == 1)
-                        totalSize += item.VideoDownloadPercent;
+                    {
+                        totalSize += item.Progress;
+                        totalSpeed += item.Speed;
+                    }
                 MainViewModel.GetInstance().TotalDownloadPercent = totalSize;
-                await Task.Delay(Convert.ToInt32(AppConfig.TIME_INTERVAL_QUEQUE_MANAGER_SCAN * 1000));
+                MainViewModel.GetInstance().TotalSpeed = totalSpeed;
+                await Task.Delay(AppConfig.TIME_INTERVAL_QUEQUE_MANAGER_SCAN);
                 if (cancellationSource.Token.IsCancellationRequested)
                     break;
             }
@@ -87,7 +92,7 @@ namespace Downloads
                             foreach (VideoInfoViewModel item in savedItems)
                             {
                                 item.VideoIsDownLoad = 2;
-                                mainViewModel.VideoItems.Add(item);
+                                mainViewModel.VideoList.Add(item);
                             }
                             savedItems.Clear();
                         }
@@ -105,9 +110,9 @@ namespace Downloads
         {
             try
             {
-                if (mainViewModel.VideoItems != null)
+                if (mainViewModel.VideoList != null)
                 {
-                    if (mainViewModel.VideoItems.Count > 0)
+                    if (mainViewModel.VideoList.Count > 0)
                     {
                         EnsureDirectory(AppConfig.UserPath);
                         BinaryFormatter formatter = new BinaryFormatter();
@@ -116,7 +121,7 @@ namespace Downloads
                         {
                             lock (syncRoot)
                             {
-                                formatter.Serialize(stream, mainViewModel.VideoItems);
+                                formatter.Serialize(stream, mainViewModel.VideoList);
                             }
                             stream.Flush();
                             return;

@@ -14,7 +14,7 @@ namespace Downloads {
 
 		internal static async void PasteClipboardAsync() {
 			string clipboardText = Clipboard.GetText(TextDataFormat.UnicodeText).Trim();
-			MainViewModel.GetInstance().UrlTextBox = clipboardText;
+			MainViewModel.GetInstance().UrlToAdd = clipboardText;
 
 			if (!UrlUtility.IsUrl(clipboardText) || !clipboardText.StartsWith(ResourceStrings.GetString(17129))) {
 				MessageBox.Show("URLが正しくありません。\r\nコピーした文字列：" + clipboardText, "URLエラー", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -35,10 +35,10 @@ namespace Downloads {
 							AddVideo(new VideoInfoViewModel(
 								item.Url,
 								item.Name,
-								MainViewModel.GetInstance().SelectedFormat.ToString(),
-								MainViewModel.GetInstance().SelectedFormat.Extension,
-								MainViewModel.GetInstance().SaveFolder,
-								item.Order.ToString(countText)));
+								MainViewModel.GetInstance().SelectedVideoQuality.iTag.ToString(),
+								MainViewModel.GetInstance().SelectedVideoQuality.Extension,
+								MainViewModel.GetInstance().SaveTo,
+								importedCount.ToString(countText)));
 						}
 					}
 					catch { }
@@ -54,7 +54,7 @@ namespace Downloads {
 			bool isValidUrl = VideoUrlParser.TryGetVideoId(clipboardText, out videoId);
 			if (!isValidUrl) {
 				MainViewModel mainViewModel = MainViewModel.GetInstance();
-				mainViewModel.UrlTextBox = mainViewModel.UrlTextBox + ResourceStrings.GetString(17456);
+				mainViewModel.UrlToAdd = mainViewModel.UrlToAdd + ResourceStrings.GetString(17456);
 				return;
 			}
 
@@ -63,17 +63,17 @@ namespace Downloads {
 				AddVideo(new VideoInfoViewModel(
 					videoTitle,
 					videoId,
-					MainViewModel.GetInstance().SelectedFormat.ToString(),
-					MainViewModel.GetInstance().SelectedFormat.Extension,
-					MainViewModel.GetInstance().SaveFolder));
+					MainViewModel.GetInstance().SelectedVideoQuality.iTag.ToString(),
+					MainViewModel.GetInstance().SelectedVideoQuality.Extension,
+					MainViewModel.GetInstance().SaveTo));
 			}
 			catch { }
 		}
 
 		private static void AddVideo(VideoInfoViewModel video) {
-			ObservableCollection<VideoInfoViewModel> videoInfos = MainViewModel.GetInstance().VideoInfos;
+			ObservableCollection<VideoInfoViewModel> videoInfos = MainViewModel.GetInstance().VideoList;
 			if (video != null) {
-				int index = videoInfos.IndexOf(videoInfos.Where(b => b.Title == video.Title && b.Url == video.Url).FirstOrDefault());
+				int index = videoInfos.IndexOf(videoInfos.Where(b => b.Title == video.Title && b.VideoUrl == video.VideoUrl).FirstOrDefault());
 				if (index > -1) {
 					videoInfos.Move(index, videoInfos.Count - 1);
 					return;

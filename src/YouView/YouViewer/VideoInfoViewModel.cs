@@ -246,6 +246,45 @@ namespace YouViewer {
 			}
 		}
 
+		private int videoIsDownLoad;
+
+		/// <summary>
+		/// 1 downloading, 2 restored from the saved list, 3 stopped, 0 otherwise.
+		/// </summary>
+		public int VideoIsDownLoad {
+			get {
+				return videoIsDownLoad;
+			}
+			set {
+				var changed = false;
+				if (videoIsDownLoad != value) {
+					changed = true;
+				}
+				videoIsDownLoad = value;
+				if (changed && PropertyChanged != null) {
+					PropertyChanged(this, new PropertyChangedEventArgs(nameof(VideoIsDownLoad)));
+				}
+			}
+		}
+
+		private DownloadState state;
+
+		public DownloadState State {
+			get {
+				return state;
+			}
+			set {
+				var changed = false;
+				if (state != value) {
+					changed = true;
+				}
+				state = value;
+				if (changed && PropertyChanged != null) {
+					PropertyChanged(this, new PropertyChangedEventArgs(nameof(State)));
+				}
+			}
+		}
+
 		public VideoInfoViewModel(string title, string videoID, string format, string resolution, string saveTo, string index) {
 			Index = string.Empty;
 			Title = title;

@@ -118,6 +118,24 @@ namespace Downloads
             }
         }
 
+        private int totalDownloadPercent;
+        public int TotalDownloadPercent
+        {
+            get
+            {
+                return totalDownloadPercent;
+            }
+            set
+            {
+                bool isRaise = totalDownloadPercent != value;
+                totalDownloadPercent = value;
+                if (isRaise && PropertyChanged != null)
+                {
+                    PropertyChanged(this, new PropertyChangedEventArgs("TotalDownloadPercent"));
+                }
+            }
+        }
+
         #region Commands
         public static RelayCommand PausePlayToggleCommand { get; private set; }
         internal static bool isPlay = false; 

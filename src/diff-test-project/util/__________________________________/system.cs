@@ -16,10 +16,10 @@ namespace Downloads
         public static string ShortTitle { get; set; }
         public static Geometry IconPath { get; set; }
         internal static int DownloaderCount = 3;
-        internal static string listUrl = "https://www.googleapis.com/youtube/v3/playlistItems?part=snippet&maxResults=50&playlistId={0}&key={1}";
-        internal static string listNextUrl = "https://www.googleapis.com/youtube/v3/playlistItems?part=snippet&maxResults=50&pageToken={0}&playlistId={1}&key={2}";
+        internal static string listUrl = "https://www.youtube.com/playlist?list=";
+        internal static string listNextUrl = "https://www.youtube.com/browse_ajax?continuation=";
         internal static string videoIdKey = "videoId=";
-        internal static string youtubeUrl = "https://www.youtube.com/watch?v={0}";
+        internal static string youtubeUrl = "https://www.youtube.com/watch?v=";
         internal static int DefaultConnectionLimit = 4, GLOBAL_RETRY_LIMIT = 15, TIME_INTERVAL_QUEQUE_MANAGER_SCAN = 500;
         internal static DateTime installDate = DateTime.Now,
         internetDate = DateTime.Now;
@@ -33,7 +33,15 @@ namespace Downloads
            , pk = string.Empty;
         internal static string CompanyName = "company.example";
         internal static string xmlFileUrl = "https://updates.example/PLD_lite/master/PlaylistDownloader.xml";
-        internal static string setupFileName = "remoteDate.txt";
+        internal static string setupFileName = "PlayListDownloaderSetup.exe";
+        internal static string XmlRootElement = "PlaylistDownloader";
+        internal static string applicationTitle = "PlayListDownloader";
+        internal static string latestVersionRunningMessage = "No update information could be read. You are running the latest version known.";
+        internal static string soFarLatestVersionMessage = "You are running the latest version.";
+        internal static string updateAlertMessage = "You are running version {0}. Version {1} is available. Download it now?";
+        internal static string updateInstallationMessage = "The update from version {0} to version {1} has been downloaded. Close the program and install it now?";
+        internal static string updateNotInstalledMessage = "The update could not be downloaded. Please try again later.";
+        internal static string updateInstallationExceptionMessage = "The update installer could not be started.";
         internal static string PRODUCT_DIR = "YouTube Массовый Загрузчик Плейлистов Ютуб 4";
         internal static string LocalUserPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), CompanyName, PRODUCT_DIR);
         internal static string UserPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), CompanyName, PRODUCT_DIR);
@@ -69,147 +77,147 @@ namespace Downloads
             List<VideoQuality> items = ViewData.GetData();
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3230),
-                Icon = ResourceStrings.Get(3271),
-                Status = Flags.Get(804),
-                Browser = ResourceStrings.Get(3308),
-                Comments = ResourceStrings.Get(3315)
+                Quality = ResourceStrings.Get(3230),
+                Format = ResourceStrings.Get(3271),
+                iTag = Flags.Get(804),
+                Extension = ResourceStrings.Get(3308),
+                Resolution = ResourceStrings.Get(3315)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3324),
-                Icon = ResourceStrings.Get(3271),
-                Status = Flags.Get(808),
-                Browser = ResourceStrings.Get(3308),
-                Comments = ResourceStrings.Get(3347)
+                Quality = ResourceStrings.Get(3324),
+                Format = ResourceStrings.Get(3271),
+                iTag = Flags.Get(808),
+                Extension = ResourceStrings.Get(3308),
+                Resolution = ResourceStrings.Get(3347)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3358),
-                Icon = ResourceStrings.Get(3271),
-                Status = Flags.Get(812),
-                Browser = ResourceStrings.Get(3308),
-                Comments = ResourceStrings.Get(3379)
+                Quality = ResourceStrings.Get(3358),
+                Format = ResourceStrings.Get(3271),
+                iTag = Flags.Get(812),
+                Extension = ResourceStrings.Get(3308),
+                Resolution = ResourceStrings.Get(3379)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3388),
-                Icon = ResourceStrings.Get(3271),
-                Status = Flags.Get(816),
-                Browser = ResourceStrings.Get(3308),
-                Comments = ResourceStrings.Get(3409)
+                Quality = ResourceStrings.Get(3388),
+                Format = ResourceStrings.Get(3271),
+                iTag = Flags.Get(816),
+                Extension = ResourceStrings.Get(3308),
+                Resolution = ResourceStrings.Get(3409)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3418),
-                Icon = ResourceStrings.Get(3459),
-                Status = Flags.Get(820),
-                Browser = ResourceStrings.Get(3496),
-                Comments = ResourceStrings.Get(3503)
+                Quality = ResourceStrings.Get(3418),
+                Format = ResourceStrings.Get(3459),
+                iTag = Flags.Get(820),
+                Extension = ResourceStrings.Get(3496),
+                Resolution = ResourceStrings.Get(3503)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3510),
-                Icon = ResourceStrings.Get(3551),
-                Status = Flags.Get(824),
-                Browser = ResourceStrings.Get(3503),
-                Comments = ResourceStrings.Get(3315)
+                Quality = ResourceStrings.Get(3510),
+                Format = ResourceStrings.Get(3551),
+                iTag = Flags.Get(824),
+                Extension = ResourceStrings.Get(3503),
+                Resolution = ResourceStrings.Get(3315)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3598),
-                Icon = ResourceStrings.Get(3551),
-                Status = Flags.Get(828),
-                Browser = ResourceStrings.Get(3503),
-                Comments = ResourceStrings.Get(3619)
+                Quality = ResourceStrings.Get(3598),
+                Format = ResourceStrings.Get(3551),
+                iTag = Flags.Get(828),
+                Extension = ResourceStrings.Get(3503),
+                Resolution = ResourceStrings.Get(3619)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3628),
-                Icon = ResourceStrings.Get(3551),
-                Status = Flags.Get(832),
-                Browser = ResourceStrings.Get(3503),
-                Comments = ResourceStrings.Get(3409)
+                Quality = ResourceStrings.Get(3628),
+                Format = ResourceStrings.Get(3551),
+                iTag = Flags.Get(832),
+                Extension = ResourceStrings.Get(3503),
+                Resolution = ResourceStrings.Get(3409)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3649),
-                Icon = ResourceStrings.Get(3551),
-                Status = Flags.Get(836),
-                Browser = ResourceStrings.Get(3503),
-                Comments = ResourceStrings.Get(3670)
+                Quality = ResourceStrings.Get(3649),
+                Format = ResourceStrings.Get(3551),
+                iTag = Flags.Get(836),
+                Extension = ResourceStrings.Get(3503),
+                Resolution = ResourceStrings.Get(3670)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3679),
-                Icon = ResourceStrings.Get(3551),
-                Status = Flags.Get(840),
-                Browser = ResourceStrings.Get(3503),
-                Comments = ResourceStrings.Get(3700)
+                Quality = ResourceStrings.Get(3679),
+                Format = ResourceStrings.Get(3551),
+                iTag = Flags.Get(840),
+                Extension = ResourceStrings.Get(3503),
+                Resolution = ResourceStrings.Get(3700)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3709),
-                Icon = ResourceStrings.Get(3752),
-                Status = Flags.Get(844),
-                Browser = ResourceStrings.Get(3773),
-                Comments = ResourceStrings.Get(3315)
+                Quality = ResourceStrings.Get(3709),
+                Format = ResourceStrings.Get(3752),
+                iTag = Flags.Get(844),
+                Extension = ResourceStrings.Get(3773),
+                Resolution = ResourceStrings.Get(3315)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3782),
-                Icon = ResourceStrings.Get(3752),
-                Status = Flags.Get(848),
-                Browser = ResourceStrings.Get(3773),
-                Comments = ResourceStrings.Get(3347)
+                Quality = ResourceStrings.Get(3782),
+                Format = ResourceStrings.Get(3752),
+                iTag = Flags.Get(848),
+                Extension = ResourceStrings.Get(3773),
+                Resolution = ResourceStrings.Get(3347)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3807),
-                Icon = ResourceStrings.Get(3752),
-                Status = Flags.Get(852),
-                Browser = ResourceStrings.Get(3773),
-                Comments = ResourceStrings.Get(3379)
+                Quality = ResourceStrings.Get(3807),
+                Format = ResourceStrings.Get(3752),
+                iTag = Flags.Get(852),
+                Extension = ResourceStrings.Get(3773),
+                Resolution = ResourceStrings.Get(3379)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3830),
-                Icon = ResourceStrings.Get(3752),
-                Status = Flags.Get(856),
-                Browser = ResourceStrings.Get(3773),
-                Comments = ResourceStrings.Get(3619)
+                Quality = ResourceStrings.Get(3830),
+                Format = ResourceStrings.Get(3752),
+                iTag = Flags.Get(856),
+                Extension = ResourceStrings.Get(3773),
+                Resolution = ResourceStrings.Get(3619)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3853),
-                Icon = ResourceStrings.Get(3752),
-                Status = Flags.Get(860),
-                Browser = ResourceStrings.Get(3773),
-                Comments = ResourceStrings.Get(3409)
+                Quality = ResourceStrings.Get(3853),
+                Format = ResourceStrings.Get(3752),
+                iTag = Flags.Get(860),
+                Extension = ResourceStrings.Get(3773),
+                Resolution = ResourceStrings.Get(3409)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3876),
-                Icon = ResourceStrings.Get(3917),
-                Status = Flags.Get(864),
-                Browser = ResourceStrings.Get(3954),
-                Comments = ResourceStrings.Get(3315)
+                Quality = ResourceStrings.Get(3876),
+                Format = ResourceStrings.Get(3917),
+                iTag = Flags.Get(864),
+                Extension = ResourceStrings.Get(3954),
+                Resolution = ResourceStrings.Get(3315)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3961),
-                Icon = ResourceStrings.Get(3917),
-                Status = Flags.Get(868),
-                Browser = ResourceStrings.Get(3954),
-                Comments = ResourceStrings.Get(3700)
+                Quality = ResourceStrings.Get(3961),
+                Format = ResourceStrings.Get(3917),
+                iTag = Flags.Get(868),
+                Extension = ResourceStrings.Get(3954),
+                Resolution = ResourceStrings.Get(3700)
             });
             items.Add(new VideoQuality
             {
-                Header = ResourceStrings.Get(3982),
-                Icon = ResourceStrings.Get(3917),
-                Status = Flags.Get(872),
-                Browser = ResourceStrings.Get(3954),
-                Comments = ResourceStrings.Get(4003)
+                Quality = ResourceStrings.Get(3982),
+                Format = ResourceStrings.Get(3917),
+                iTag = Flags.Get(872),
+                Extension = ResourceStrings.Get(3954),
+                Resolution = ResourceStrings.Get(4003)
             });
             return items;
         }

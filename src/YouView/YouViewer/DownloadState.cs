@@ -1,0 +1,6 @@
+namespace YouViewer {
+	internal enum DownloadState {
+		Waiting,
+		Terminated
+	}
+}
