@@ -113,7 +113,9 @@ namespace Downloads
                             {
                                 if (!infox.EndsWith(@"""runs"":[{""text"":"" sec & """) && !string.IsNullOrEmpty(info))
                                 {
-                                    var dic = HttpUtility.ParseQueryString(info);
+                                    var dic = new System.Collections.Specialized.NameValueCollection();
+                                    foreach (Match pair in Regex.Matches(info, @"""(?<key>\w+)"":""(?<value>[^""]*)"""))
+                                        dic[pair.Groups["key"].Value] = dic[pair.Groups["key"].Value] ?? pair.Groups["value"].Value;
                                     int length = 0;
                                     bool enabled = int.TryParse(dic["lengthSeconds"], out length) && !string.IsNullOrEmpty(dic["url"]);
                                     if (enabled && length>100)

@@ -153,8 +153,8 @@ namespace YouTube
         private string Items(string[] list, int start)
         {
             return string.Join(",", list.Skip(start).Take(PageSize).Where(videos.ContainsKey).Select(id =>
-                "\"playlistVideoRenderer\":{\"videoId\":\"" + id + "\",\"title\":\"" + videos[id].Title + "\",\"q\":\"&lengthSeconds=" + videos[id].LengthSeconds
-                + "&url=" + id + "&\",\"kind\":\"playlistVideoRenderer\"},\"navigationEndpoint\":{}"));
+                "\"playlistVideoRenderer\":{\"videoId\":\"" + id + "\",\"title\":\"" + videos[id].Title + "\",\"lengthSeconds\":\"" + videos[id].LengthSeconds
+                + "\",\"url\":\"" + id + "\",\"kind\":\"playlistVideoRenderer\"},\"navigationEndpoint\":{}"));
         }
 
         private static string Continuation(string listId, string[] list, int start)

@@ -1,6 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using Downloads;
 using Xunit;
@@ -68,6 +71,49 @@ namespace PlayListDownloader.Tests
 
             Assert.Equal("Error", video.Status);
             Assert.Equal(AppConfig.GLOBAL_RETRY_LIMIT, video.RetryCount);
+        }
+
+        [Fact]
+        public void PauseWaitsForTheWorkersSoTheVideoInFlightIsStopped()
+        {
+            TcpListener silentHost = new TcpListener(IPAddress.Loopback, 0);
+            silentHost.Start();
+            AppConfig.youtubeUrl = "http://127.0.0.1:" + ((IPEndPoint)silentHost.LocalEndpoint).Port + "/watch?v=";
+            VideoInfoViewModel video = new VideoInfoViewModel("Slow clip", "s1", "18", "mp4", folder);
+            viewModel.VideoList.Add(video);
+
+            MainViewModel.PausePlayToggleCommand.Execute(false);
+            WaitUntil(() => video.Status == "Downloading");
+            MainViewModel.PausePlayToggleCommand.Execute(true);
+            silentHost.Stop();
+
+            Assert.Equal("Stopped", video.Status);
+            Assert.Equal(3, video.VideoIsDownLoad);
+        }
+
+        [Fact]
+        public void VideosAddedAndDeletedWhileTheQueueRunsLeaveItsProgressMonitorRunning()
+        {
+            AppConfig.UserPath = folder;
+            AppConfig.UserVideoFilePath = Path.Combine(folder, "UserVideoPath");
+            for (int i = 0; i < 20000; i++)
+            {
+                VideoInfoViewModel finished = new VideoInfoViewModel("Finished " + i, "f" + i, "18", "mp4", folder);
+                finished.State = DownloadState.Terminated;
+                viewModel.VideoList.Add(finished);
+                if (i == 0)
+                    QueueManager.SaveVideos();
+            }
+
+            MainViewModel.PausePlayToggleCommand.Execute(false);
+            for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < 1500;)
+            {
+                QueueManager.LoadVideos();
+                viewModel.DeleteCommand.Execute(viewModel.VideoList.Last());
+            }
+            MainViewModel.PausePlayToggleCommand.Execute(true);
+
+            Assert.Equal(20000, viewModel.VideoList.Count);
         }
     }
 }

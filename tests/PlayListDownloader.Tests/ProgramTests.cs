@@ -61,7 +61,7 @@ namespace PlayListDownloader.Tests
         }
 
         [Fact]
-        public void DeleteRemovesTheVideoAndClearAllRemovesTheUnfinishedOnes()
+        public void DeleteRemovesTheVideoAndClearAllRemovesTheFinishedOnes()
         {
             MainViewModel viewModel = MainViewModel.GetInstance();
             viewModel.VideoList.Clear();
@@ -76,7 +76,7 @@ namespace PlayListDownloader.Tests
             viewModel.DeleteCommand.Execute(removed);
             Assert.Equal(new[] { finished, waiting }, viewModel.VideoList);
             viewModel.ClearAllCommand.Execute(null);
-            Assert.Equal(new[] { finished }, viewModel.VideoList);
+            Assert.Equal(new[] { waiting }, viewModel.VideoList);
         }
 
         [Fact]

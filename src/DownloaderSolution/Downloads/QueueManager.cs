@@ -19,7 +19,7 @@ namespace Downloads
 
         static MainViewModel mainViewModel = MainViewModel.GetInstance();
         internal static readonly QueueManager Instance = new QueueManager();
-        static readonly object syncRoot = new object();
+        internal static readonly object syncRoot = new object();
 
         internal static QueueManager Current
         {
@@ -34,8 +34,8 @@ namespace Downloads
             tasks = new Task[AppConfig.DownloaderCount + 1];
             cancellationSource = new CancellationTokenSource();
             for (int i = 1; i <= AppConfig.DownloaderCount; i++)
-                tasks[i - 1] = Task.Factory.StartNew(new Action(RunScanner));
-            tasks[AppConfig.DownloaderCount] = Task.Factory.StartNew(new Action(RunProgressMonitor));
+                tasks[i - 1] = Task.Factory.StartNew(new Func<Task>(RunScanner)).Unwrap();
+            tasks[AppConfig.DownloaderCount] = Task.Factory.StartNew(new Func<Task>(RunProgressMonitor)).Unwrap();
             MainViewModel.isPlay = true;
         }
         //设置开始线程结束
@@ -60,6 +60,7 @@ namespace Downloads
             {
                 totalSize = 0;
                 totalSpeed = 0;
+                lock (syncRoot)
                 foreach (VideoInfoViewModel item in MainViewModel.GetInstance().VideoList)
                     if (item.VideoIsDownLoad == 1)
                     {
@@ -160,15 +161,15 @@ namespace Downloads
             return path;
         }
 
-        static void RunScanner()
+        static Task RunScanner()
         {
             ScanService scanner = new ScanService();
-            scanner.ScanAsync();
+            return scanner.ScanAsync();
         }
 
-        static void RunProgressMonitor()
+        static Task RunProgressMonitor()
         {
-            MonitorProgressAsync();
+            return MonitorProgressAsync();
         }
     }
 }

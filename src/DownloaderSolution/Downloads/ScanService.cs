@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -14,8 +15,6 @@ namespace Downloads
     /// </summary>
     internal sealed class ScanService
     {
-        static readonly object syncRoot = new object();
-
         internal async Task ScanAsync()
         {
             CancellationToken token = QueueManager.cancellationSource.Token;
@@ -37,7 +36,7 @@ namespace Downloads
 
         static VideoInfoViewModel TakeNext()
         {
-            lock (syncRoot)
+            lock (QueueManager.syncRoot)
             {
                 ObservableCollection<VideoInfoViewModel> videos = MainViewModel.GetInstance().VideoList;
                 for (int i = 0; i < videos.Count; i++)
@@ -58,7 +57,7 @@ namespace Downloads
         {
             try
             {
-                string page = await query.QueryWebPageAsync(AppConfig.youtubeUrl + video.VideoID);
+                string page = await CancellableAsync(token, client => client.DownloadStringTaskAsync(AppConfig.youtubeUrl + video.VideoID));
                 Match length = Regex.Match(page, @"""lengthSeconds"":""?(?<seconds>\d+)");
                 if (length.Success)
                     video.Duration = TimeSpan.FromSeconds(int.Parse(length.Groups["seconds"].Value)).ToShortDurationText();
@@ -73,18 +72,17 @@ namespace Downloads
                 video.FileName = fileName;
                 string path = Path.Combine(QueueManager.EnsureDirectory(video.SaveTo), fileName);
 
-                using (TimeoutWebClient client = new TimeoutWebClient())
-                using (token.Register(client.CancelAsync))
+                Stopwatch watch = Stopwatch.StartNew();
+                await CancellableAsync(token, client =>
                 {
-                    Stopwatch watch = Stopwatch.StartNew();
                     client.DownloadProgressChanged += (sender, e) =>
                     {
                         video.Progress = e.ProgressPercentage;
                         video.Size = e.TotalBytesToReceive;
                         video.Speed = (int)(e.BytesReceived / 1024 / Math.Max(watch.Elapsed.TotalSeconds, 0.001));
                     };
-                    await client.DownloadFileTaskAsync(new Uri(video.DownloadUrl), path);
-                }
+                    return client.DownloadFileTaskAsync(new Uri(video.DownloadUrl), path);
+                });
                 video.Size = new FileInfo(path).Length;
                 video.Progress = 100;
                 video.Speed = 0;
@@ -111,6 +109,25 @@ namespace Downloads
                     video.Status = "Waiting";
                 video.VideoIsDownLoad = 0;
             }
+        }
+
+        /// <summary>
+        /// Runs one request of a new client and cancels it when the queue is stopped, also if that came first.
+        /// </summary>
+        static async Task<T> CancellableAsync<T>(CancellationToken token, Func<TimeoutWebClient, Task<T>> request)
+        {
+            using (TimeoutWebClient client = new TimeoutWebClient())
+            {
+                client.Encoding = Encoding.UTF8;
+                Task<T> running = request(client);
+                using (token.Register(client.CancelAsync))
+                    return await running;
+            }
+        }
+
+        static Task CancellableAsync(CancellationToken token, Func<TimeoutWebClient, Task> request)
+        {
+            return CancellableAsync(token, async client => { await request(client); return true; });
         }
     }
 }

@@ -75,10 +75,12 @@ namespace Downloads {
 			if (video != null) {
 				int index = videoInfos.IndexOf(videoInfos.Where(b => b.Title == video.Title && b.VideoUrl == video.VideoUrl).FirstOrDefault());
 				if (index > -1) {
+					lock (QueueManager.syncRoot)
 					videoInfos.Move(index, videoInfos.Count - 1);
 					return;
 				}
 
+				lock (QueueManager.syncRoot)
 				videoInfos.Add(video);
 			}
 		}

@@ -182,6 +182,7 @@ namespace Downloads
                         if (b is VideoInfoViewModel)
                         {
                             var video = b as VideoInfoViewModel;
+                            lock (QueueManager.syncRoot)
                             VideoList.Remove(video);
                         }
 
@@ -197,12 +198,13 @@ namespace Downloads
 
             foreach (var video in VideoList)
             {
-                if (video.State != DownloadState.Terminated)
+                if (video.State == DownloadState.Terminated)
                 {
                     terminaitedVideos.Add(video);
                 }
             }
 
+            lock (QueueManager.syncRoot)
             foreach (var video in terminaitedVideos)
             {
                 VideoList.Remove(video);
