@@ -16,20 +16,20 @@ namespace Downloads {
 			string clipboardText = Clipboard.GetText(TextDataFormat.UnicodeText).Trim();
 			MainViewModel.GetInstance().UrlToAdd = clipboardText;
 
-			if (!UrlUtility.IsUrl(clipboardText) || !clipboardText.StartsWith(ResourceStrings.GetString(17129))) {
+			if (!UrlUtility.IsUrl(clipboardText) || !clipboardText.StartsWith(ResourceStrings.Get(17129))) {
 				MessageBox.Show("URLが正しくありません。\r\nコピーした文字列：" + clipboardText, "URLエラー", MessageBoxButton.OK, MessageBoxImage.Error);
 				return;
 			}
 
 			int importedCount = 0;
 			string playlistId = string.Empty;
-			if (UrlUtility.ParseQuery(clipboardText).TryGetValue(ResourceStrings.GetString(16132), out playlistId)) {
-				MessageBoxResult promptResult = MessageBox.Show(ResourceStrings.GetString(17244), ResourceStrings.GetString(17418), MessageBoxButton.YesNo);
+			if (UrlUtility.ParseQuery(clipboardText).TryGetValue(ResourceStrings.Get(16132), out playlistId)) {
+				MessageBoxResult promptResult = MessageBox.Show(ResourceStrings.Get(17244), ResourceStrings.Get(17418), MessageBoxButton.YesNo);
 				if (promptResult == MessageBoxResult.Yes) {
 					try {
 						List<PlaylistItem> playlistItems = await PlaylistLoader.GetPlaylistAsync(AppConfig.listUrl + playlistId);
 						int itemCount = GetDigitCount(playlistItems.Count);
-						string countText = ResourceStrings.GetString(17453) + itemCount.ToString();
+						string countText = ResourceStrings.Get(17453) + itemCount.ToString();
 						foreach (PlaylistItem item in playlistItems) {
 							importedCount += 1;
 							AddVideo(new VideoInfoViewModel(
@@ -54,7 +54,7 @@ namespace Downloads {
 			bool isValidUrl = VideoUrlParser.TryGetVideoId(clipboardText, out videoId);
 			if (!isValidUrl) {
 				MainViewModel mainViewModel = MainViewModel.GetInstance();
-				mainViewModel.UrlToAdd = mainViewModel.UrlToAdd + ResourceStrings.GetString(17456);
+				mainViewModel.UrlToAdd = mainViewModel.UrlToAdd + ResourceStrings.Get(17456);
 				return;
 			}
 

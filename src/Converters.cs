@@ -26,7 +26,7 @@ namespace Downloads
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      return Flags.GetInt32(332);
+      return Flags.Get(332);
     }
 
     #endregion
@@ -83,7 +83,7 @@ namespace Downloads
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
       if (targetType != typeof(Boolean))
-        throw new InvalidOperationException(ResourceStrings.GetString(2164));
+        throw new InvalidOperationException(ResourceStrings.Get(2164));
 
       return (Boolean)value;
     }
@@ -322,12 +322,12 @@ namespace Downloads
 
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-	    return String.Concat((object)(Int32)value, ResourceStrings.GetString(2221));
+	    return String.Concat((object)(Int32)value, ResourceStrings.Get(2221));
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      return Flags.GetInt32(392);
+      return Flags.Get(392);
     }
 
     #endregion

@@ -6,10 +6,10 @@ namespace Downloads
         internal static string ResolveFolder()
         {
             string folder = "";
-            folder = MarkerEight.GetFolderPath((System.Environment.SpecialFolder)Flags.GetValue(992));
+            folder = MarkerEight.GetFolderPath((System.Environment.SpecialFolder)Flags.Get(992));
             if (PathChecker.IsNullOrEmpty(folder))
             {
-                folder = MarkerEight.GetFolderPath((System.Environment.SpecialFolder)Flags.GetValue(996));
+                folder = MarkerEight.GetFolderPath((System.Environment.SpecialFolder)Flags.Get(996));
             }
             
             if (!PathChecker.IsNullOrEmpty(folder))
@@ -30,7 +30,7 @@ namespace Downloads
         {
             QueueManager.StopWorkers();
             QueueManager.SaveVideos();
-            MarkerTwentySeven.Notify(Flags.GetValue(1000));
+            MarkerTwentySeven.Notify(Flags.Get(1000));
         }
 
     }

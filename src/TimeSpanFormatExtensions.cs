@@ -7,7 +7,7 @@ namespace Downloads
         public static string ToShortDurationText(this TimeSpan b)
         {
             var s = "";
-            if (MarkerSixtyEight.Invoke(ref b) > Flags.Value(760))
+            if (MarkerSixtyEight.Invoke(ref b) > Flags.Get(760))
             {
                 var x = s;
                 var d1 = ResourceStrings.Get(3182);
@@ -22,7 +22,7 @@ namespace Downloads
                 var m = SingletonHolder002.Invoke(ref b);
                 s = SingletonHolder107.Invoke(x3, StringPairJoiner.Invoke(d3, PaddedIntegerFormatter.Invoke(ref m, ResourceStrings.Get(3191))));
             }
-            else if (TimeSpanMinutes.Invoke(ref b) > Flags.Value(764))
+            else if (TimeSpanMinutes.Invoke(ref b) > Flags.Get(764))
             {
                 var x4 = s;
                 var d5 = ResourceStrings.Get(3182);
@@ -33,7 +33,7 @@ namespace Downloads
                 var tt = SingletonHolder002.Invoke(ref b);
                 s = SingletonHolder107.Invoke(x5, StringPairJoiner.Invoke(d6, PaddedIntegerFormatter.Invoke(ref tt, ResourceStrings.Get(3191))));
             }
-            else if (SingletonHolder002.Invoke(ref b) > Flags.Value(768))
+            else if (SingletonHolder002.Invoke(ref b) > Flags.Get(768))
             {
                 var x7 = s;
                 var d6 = ResourceStrings.Get(3196);
@@ -46,21 +46,21 @@ namespace Downloads
         public static string ToLongDurationText(this TimeSpan b)
         {
             var s = "";
-            if (MarkerSixtyEight.Invoke(ref b) > Flags.Value(772))
+            if (MarkerSixtyEight.Invoke(ref b) > Flags.Get(772))
             {
                 var x = s;
                 var d1 = ResourceStrings.Get(3203);
                 var t1 = MarkerSixtyEight.Invoke(ref b);
                 s = SingletonHolder107.Invoke(x, StringPairJoiner.Invoke(d1, MarkerSixtyThree.Invoke(ref t1)));
             }
-            if (TimeSpanMinutes.Invoke(ref b) > Flags.Value(776))
+            if (TimeSpanMinutes.Invoke(ref b) > Flags.Get(776))
             {
                 var x2 = s;
                 var d2 = ResourceStrings.Get(3212);
                 var h = TimeSpanMinutes.Invoke(ref b);
                 s = SingletonHolder107.Invoke(x2, StringPairJoiner.Invoke(d2, MarkerSixtyThree.Invoke(ref h)));
             }
-            if (SingletonHolder002.Invoke(ref b) > Flags.Value(780))
+            if (SingletonHolder002.Invoke(ref b) > Flags.Get(780))
             {
                 var x3 = s;
                 var d3 = ResourceStrings.Get(3221);

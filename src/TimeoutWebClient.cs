@@ -6,7 +6,7 @@ namespace Downloads
 
         public TimeoutWebClient() : base()
         {
-            WebClientConfigurator.Configure(this, Flags.GetValue(1004));
+            WebClientConfigurator.Configure(this, Flags.Get(1004));
         }
 
         public TimeoutWebClient(int Timeout) : base()

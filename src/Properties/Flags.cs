@@ -29,24 +29,9 @@ namespace Downloads
             { 1004, 30000 }
         };
 
-        internal static int Value(int id)
-        {
-            return values[id];
-        }
-
-        internal static int GetValue(int id)
-        {
-            return Value(id);
-        }
-
-        internal static int GetInt32(int id)
-        {
-            return Value(id);
-        }
-
         internal static int Get(int id)
         {
-            return Value(id);
+            return values[id];
         }
     }
 }

@@ -9,12 +9,7 @@ namespace Downloads
     {
         internal static string Get(int id)
         {
-            return Resources2.ResourceManager.GetString(id.ToString(CultureInfo.InvariantCulture), Resources2.Culture);
-        }
-
-        internal static string GetString(int id)
-        {
-            return Get(id);
+            return Resources.ResourceManager.GetString(id.ToString(CultureInfo.InvariantCulture), Resources.Culture);
         }
     }
 }

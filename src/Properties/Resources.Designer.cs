@@ -8,12 +8,12 @@ namespace Downloads
 {
     [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [DebuggerNonUserCode]
-    internal sealed class Resources2
+    internal sealed class Resources
     {
         private static ResourceManager resourceMan;
         private static CultureInfo resourceCulture;
 
-        internal Resources2()
+        internal Resources()
         {
         }
 
@@ -24,7 +24,7 @@ namespace Downloads
             {
                 if (resourceMan == null)
                 {
-                    ResourceManager temp = new ResourceManager("PlayListDownloader.Properties.Resources", typeof(Resources2).Assembly);
+                    ResourceManager temp = new ResourceManager("PlayListDownloader.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
