@@ -5,14 +5,13 @@ namespace Downloads
     {        
         internal static string ResolveFolder()
         {
-            string folder = "";
-            folder = MarkerEight.GetFolderPath((System.Environment.SpecialFolder)Flags.Get(992));
-            if (PathChecker.IsNullOrEmpty(folder))
+            string folder = System.Environment.GetFolderPath((System.Environment.SpecialFolder)Flags.Get(992));
+            if (string.IsNullOrEmpty(folder))
             {
-                folder = MarkerEight.GetFolderPath((System.Environment.SpecialFolder)Flags.Get(996));
+                folder = System.Environment.GetFolderPath((System.Environment.SpecialFolder)Flags.Get(996));
             }
             
-            if (!PathChecker.IsNullOrEmpty(folder))
+            if (!string.IsNullOrEmpty(folder))
             {
                 return folder;
             }
@@ -30,7 +29,7 @@ namespace Downloads
         {
             QueueManager.StopWorkers();
             QueueManager.SaveVideos();
-            MarkerTwentySeven.Notify(Flags.Get(1000));
+            System.Environment.Exit(Flags.Get(1000));
         }
 
     }

@@ -4,68 +4,41 @@ namespace Downloads
 {
     internal static class TimeSpanFormatExtensions
     {
-        public static string ToShortDurationText(this TimeSpan b)
+        public static string ToShortDurationText(this TimeSpan span)
         {
             var s = "";
-            if (MarkerSixtyEight.Invoke(ref b) > Flags.Get(760))
+            if (span.Hours > Flags.Get(760))
             {
-                var x = s;
-                var d1 = ResourceStrings.Get(3182);
-                var t1 = MarkerSixtyEight.Invoke(ref b);
-                s = SingletonHolder107.Invoke(x, StringPairJoiner.Invoke(d1, MarkerSixtyThree.Invoke(ref t1)));
-                var x2 = s;
-                var d2 = ResourceStrings.Get(3182);
-                var h = TimeSpanMinutes.Invoke(ref b);
-                s = SingletonHolder107.Invoke(x2, StringPairJoiner.Invoke(d2, PaddedIntegerFormatter.Invoke(ref h, ResourceStrings.Get(3191))));
-                var x3 = s;
-                var d3 = ResourceStrings.Get(3196);
-                var m = SingletonHolder002.Invoke(ref b);
-                s = SingletonHolder107.Invoke(x3, StringPairJoiner.Invoke(d3, PaddedIntegerFormatter.Invoke(ref m, ResourceStrings.Get(3191))));
+                s += span.Hours + ResourceStrings.Get(3182);
+                s += span.Minutes.ToString(ResourceStrings.Get(3191)) + ResourceStrings.Get(3182);
+                s += span.Seconds.ToString(ResourceStrings.Get(3191)) + ResourceStrings.Get(3196);
             }
-            else if (TimeSpanMinutes.Invoke(ref b) > Flags.Get(764))
+            else if (span.Minutes > Flags.Get(764))
             {
-                var x4 = s;
-                var d5 = ResourceStrings.Get(3182);
-                var t2 = TimeSpanMinutes.Invoke(ref b);
-                s = SingletonHolder107.Invoke(x4, StringPairJoiner.Invoke(d5, MarkerSixtyThree.Invoke(ref t2)));
-                var x5 = s;
-                var d6 = ResourceStrings.Get(3196);
-                var tt = SingletonHolder002.Invoke(ref b);
-                s = SingletonHolder107.Invoke(x5, StringPairJoiner.Invoke(d6, PaddedIntegerFormatter.Invoke(ref tt, ResourceStrings.Get(3191))));
+                s += span.Minutes + ResourceStrings.Get(3182);
+                s += span.Seconds.ToString(ResourceStrings.Get(3191)) + ResourceStrings.Get(3196);
             }
-            else if (SingletonHolder002.Invoke(ref b) > Flags.Get(768))
+            else if (span.Seconds > Flags.Get(768))
             {
-                var x7 = s;
-                var d6 = ResourceStrings.Get(3196);
-                var t3 = SingletonHolder002.Invoke(ref b);
-                s = SingletonHolder107.Invoke(x7, StringPairJoiner.Invoke(d6, MarkerSixtyThree.Invoke(ref t3)));
+                s += span.Seconds + ResourceStrings.Get(3196);
             }
             return s;
         }
 
-        public static string ToLongDurationText(this TimeSpan b)
+        public static string ToLongDurationText(this TimeSpan span)
         {
             var s = "";
-            if (MarkerSixtyEight.Invoke(ref b) > Flags.Get(772))
+            if (span.Hours > Flags.Get(772))
             {
-                var x = s;
-                var d1 = ResourceStrings.Get(3203);
-                var t1 = MarkerSixtyEight.Invoke(ref b);
-                s = SingletonHolder107.Invoke(x, StringPairJoiner.Invoke(d1, MarkerSixtyThree.Invoke(ref t1)));
+                s += span.Hours + ResourceStrings.Get(3203);
             }
-            if (TimeSpanMinutes.Invoke(ref b) > Flags.Get(776))
+            if (span.Minutes > Flags.Get(776))
             {
-                var x2 = s;
-                var d2 = ResourceStrings.Get(3212);
-                var h = TimeSpanMinutes.Invoke(ref b);
-                s = SingletonHolder107.Invoke(x2, StringPairJoiner.Invoke(d2, MarkerSixtyThree.Invoke(ref h)));
+                s += span.Minutes + ResourceStrings.Get(3212);
             }
-            if (SingletonHolder002.Invoke(ref b) > Flags.Get(780))
+            if (span.Seconds > Flags.Get(780))
             {
-                var x3 = s;
-                var d3 = ResourceStrings.Get(3221);
-                var m = SingletonHolder002.Invoke(ref b);
-                s = SingletonHolder107.Invoke(x3, StringPairJoiner.Invoke(d3, MarkerSixtyThree.Invoke(ref m)));
+                s += span.Seconds + ResourceStrings.Get(3221);
             }
             return s;
         }

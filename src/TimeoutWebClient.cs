@@ -6,12 +6,12 @@ namespace Downloads
 
         public TimeoutWebClient() : base()
         {
-            WebClientConfigurator.Configure(this, Flags.Get(1004));
+            Timeout = Flags.Get(1004);
         }
 
-        public TimeoutWebClient(int Timeout) : base()
+        public TimeoutWebClient(int timeout) : base()
         {
-            WebClientConfigurator.Configure(this, Timeout);
+            Timeout = timeout;
         }
         public int Timeout
         {
@@ -26,8 +26,9 @@ namespace Downloads
         }
         protected override System.Net.WebRequest GetWebRequest(System.Uri address)
         {
-            System.Net.WebRequest request = RequestFactory.Create(this, address);
-            MarkerThirtyNine.ApplyCredentials(request, CredentialProvider.Get(this));
+            System.Net.WebRequest request = System.Net.WebRequest.Create(address);
+            request.Timeout = Timeout;
+            request.Credentials = Credentials;
             return request;
         }
     }

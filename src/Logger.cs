@@ -4,22 +4,6 @@ using System.IO;
 namespace Downloads
 {
     // The helpers that DataFolderLocator calls.
-    internal static class MarkerEight
-    {
-        internal static string GetFolderPath(Environment.SpecialFolder folder)
-        {
-            return Environment.GetFolderPath(folder);
-        }
-    }
-
-    internal static class PathChecker
-    {
-        internal static bool IsNullOrEmpty(string path)
-        {
-            return string.IsNullOrEmpty(path);
-        }
-    }
-
     internal static class Logger
     {
         /// <summary>
@@ -37,17 +21,6 @@ namespace Downloads
         internal static string Get()
         {
             return AppConfig.applicationTitle + " " + AppConfig.Version;
-        }
-    }
-
-    internal static class MarkerTwentySeven
-    {
-        /// <summary>
-        /// Ends the process with the exit code.
-        /// </summary>
-        internal static void Notify(int exitCode)
-        {
-            Environment.Exit(exitCode);
         }
     }
 }
