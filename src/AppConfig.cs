@@ -20,7 +20,7 @@ namespace Downloads
         internal static string listNextUrl = "https://www.youtube.com/browse_ajax?continuation=";
         internal static string videoIdKey = "videoId=";
         internal static string youtubeUrl = "https://www.youtube.com/watch?v=";
-        internal static int DefaultConnectionLimit = 4, GLOBAL_RETRY_LIMIT = 15, TIME_INTERVAL_QUEQUE_MANAGER_SCAN = 500;
+        internal static int DefaultConnectionLimit = 4, GLOBAL_RETRY_LIMIT = 15, TIME_INTERVAL_QUEUE_MANAGER_SCAN = 500;
         internal static DateTime installDate = DateTime.Now,
         internetDate = DateTime.Now;
         internal static int DaysSinceInstall = 0, daysFree = 0;

@@ -28,8 +28,8 @@ namespace Downloads {
 				if (promptResult == MessageBoxResult.Yes) {
 					try {
 						List<PlaylistItem> playlistItems = await PlaylistLoader.GetPlaylistAsync(AppConfig.listUrl + playlistId);
-						int itemCount = GetDigitCount(playlistItems.Count);
-						string countText = ResourceStrings.Get(17453) + itemCount.ToString();
+						int digitCount = GetDigitCount(playlistItems.Count);
+						string indexFormat = ResourceStrings.Get(17453) + digitCount.ToString();
 						foreach (PlaylistItem item in playlistItems) {
 							importedCount += 1;
 							AddVideo(new VideoInfoViewModel(
@@ -38,7 +38,7 @@ namespace Downloads {
 								MainViewModel.GetInstance().SelectedVideoQuality.iTag.ToString(),
 								MainViewModel.GetInstance().SelectedVideoQuality.Extension,
 								MainViewModel.GetInstance().SaveTo,
-								importedCount.ToString(countText)));
+								importedCount.ToString(indexFormat)));
 						}
 					}
 					catch { }

@@ -322,7 +322,7 @@ namespace Downloads
 
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-	    return String.Concat((object)(Int32)value, ResourceStrings.Get(2221));
+	    return String.Concat((Int32)value, ResourceStrings.Get(2221));
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

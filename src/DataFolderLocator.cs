@@ -19,13 +19,13 @@ namespace Downloads
             return "";
         }
 
-        internal static void Initialize()
+        internal static void Shutdown()
         {
             QueueManager.StopWorkers();
             QueueManager.SaveVideos();
             Logger.Log(AppIdentity.Get());
         }
-        internal static void InitializeAndNotify()
+        internal static void ShutdownAndExit()
         {
             QueueManager.StopWorkers();
             QueueManager.SaveVideos();

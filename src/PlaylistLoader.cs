@@ -39,8 +39,8 @@ namespace Downloads
                 {
                     string content = await query.QueryWebPageAsync(URL);
                     PlayListJsonObject jsonObject = DeserializeFromJson<PlayListJsonObject>(content);
-                    urlString=jsonObject.serialize();
-                    retString=retString+jsonObject.serializeUrlObject();
+                    urlString=jsonObject.GetLoadMoreWidgetHtml();
+                    retString=retString+jsonObject.GetContentHtml();
                 }
                 catch (Exception e)
                 {
@@ -75,8 +75,8 @@ namespace Downloads
                 {
                     string content = query.QueryWebPage(URL);
                     PlayListJsonObject jsonObject = DeserializeFromJson<PlayListJsonObject>(content);
-                    urlString=jsonObject.serialize();
-                    retString=retString+jsonObject.serializeUrlObject();
+                    urlString=jsonObject.GetLoadMoreWidgetHtml();
+                    retString=retString+jsonObject.GetContentHtml();
                 }
                 catch (Exception e)
                 {
@@ -92,7 +92,7 @@ namespace Downloads
             internal static List<PlaylistItem> ParseItems(string str)
             {
                 List<PlaylistItem> vidList = new List<PlaylistItem>();
-                Dictionary<string, string> fmtlink = new Dictionary<string, string>();
+                Dictionary<string, string> seenVideoIds = new Dictionary<string, string>();
                 MatchCollection resultset=Regex.Matches(str,@"playlistVideoRenderer"":(?<URL>.*?)(?<=playlistVideoRenderer).*?""navigationEndpoint""",RegexOptions.Singleline);
 
                 foreach (Match result in resultset)
@@ -120,11 +120,11 @@ namespace Downloads
                                     bool enabled = int.TryParse(dic["lengthSeconds"], out length) && !string.IsNullOrEmpty(dic["url"]);
                                     if (enabled && length>100)
                                     {
-                                        string signature = dic["url"];
-                                        if (!fmtlink.ContainsKey(signature))
+                                        string videoId = dic["url"];
+                                        if (!seenVideoIds.ContainsKey(videoId))
                                         {
-                                            fmtlink.Add(signature, String.Empty);
-                                            vidList.Add(new PlaylistItem { Order = length, Name = signature, Url = infox });
+                                            seenVideoIds.Add(videoId, String.Empty);
+                                            vidList.Add(new PlaylistItem { Order = length, Name = videoId, Url = infox });
                                         }
                                     }
                                 }

@@ -69,7 +69,7 @@ namespace Downloads
                     }
                 MainViewModel.GetInstance().TotalDownloadPercent = totalSize;
                 MainViewModel.GetInstance().TotalSpeed = totalSpeed;
-                await Task.Delay(AppConfig.TIME_INTERVAL_QUEQUE_MANAGER_SCAN);
+                await Task.Delay(AppConfig.TIME_INTERVAL_QUEUE_MANAGER_SCAN);
                 if (cancellationSource.Token.IsCancellationRequested)
                     break;
             }
@@ -102,7 +102,7 @@ namespace Downloads
                 finally
                 {
                     if (stream != null)
-                        ((IDisposable)stream).Dispose();
+                        stream.Dispose();
                 }
             }
             catch (Exception) { }
@@ -130,7 +130,7 @@ namespace Downloads
                         finally
                         {
                             if (stream != null)
-                                ((IDisposable)stream).Dispose();
+                                stream.Dispose();
                         }
                     }
                 }

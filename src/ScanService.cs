@@ -28,7 +28,7 @@ namespace Downloads
                 }
                 try
                 {
-                    await Task.Delay(AppConfig.TIME_INTERVAL_QUEQUE_MANAGER_SCAN, token);
+                    await Task.Delay(AppConfig.TIME_INTERVAL_QUEUE_MANAGER_SCAN, token);
                 }
                 catch (OperationCanceledException) { }
             }

@@ -53,7 +53,7 @@ namespace Downloads
                 string currTag = "";
                 Version ver = null;
                 string description = "";
-                string downloadedSetup = "";
+                string downloadUrl = "";
 
                 if (xtr.NodeType == XmlNodeType.Element)
                 {
@@ -74,7 +74,7 @@ namespace Downloads
                                         description = xtr.Value;
                                         break;
                                     case "VersionString":
-                                        downloadedSetup = xtr.Value;
+                                        downloadUrl = xtr.Value;
                                         break;
                                 }
                             }
@@ -87,7 +87,7 @@ namespace Downloads
                 result.HasError = false;
                 result.LatestVersion = ver;
                 result.Description = description;
-                result.DownloadUrl = downloadedSetup;
+                result.DownloadUrl = downloadUrl;
             }
             catch (Exception)
             {
@@ -345,7 +345,7 @@ namespace Downloads
             try
             {
                 Process.Start(downloadResult.InstallerPath);
-                DataFolderLocator.InitializeAndNotify();
+                DataFolderLocator.ShutdownAndExit();
             }
             catch (Exception)
             {
@@ -390,7 +390,7 @@ namespace Downloads
             try
             {
                 Process.Start(downloadResult.InstallerPath);
-                DataFolderLocator.InitializeAndNotify();
+                DataFolderLocator.ShutdownAndExit();
             }
             catch (Exception)
             {

@@ -167,8 +167,7 @@ namespace Downloads
             ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo();
             info.FileName = "explorer.exe";
             info.Arguments = "\"" + SaveTo + "\"";
-            Process application =
-                Process.Start(info);
+            Process.Start(info);
         }
 
         private RelayCommand onDeleteClickCommand;
@@ -193,28 +192,28 @@ namespace Downloads
         public RelayCommand ClearAllCommand { get; private set; }
         private void ClearAll()
         {
-            List<VideoInfoViewModel> terminaitedVideos = 
+            List<VideoInfoViewModel> terminatedVideos = 
                 new List<VideoInfoViewModel>();
 
             foreach (var video in VideoList)
             {
                 if (video.State == DownloadState.Terminated)
                 {
-                    terminaitedVideos.Add(video);
+                    terminatedVideos.Add(video);
                 }
             }
 
             lock (QueueManager.syncRoot)
-            foreach (var video in terminaitedVideos)
+            foreach (var video in terminatedVideos)
             {
                 VideoList.Remove(video);
             }
-            terminaitedVideos.Clear();
+            terminatedVideos.Clear();
         }
         public RelayCommand ExitCommand { get; private set; }
         private void Exit()
         {
-            DataFolderLocator.Initialize();
+            DataFolderLocator.Shutdown();
         }
 
         private RelayCommand onUpdateCommand;

@@ -54,7 +54,7 @@ namespace YouViewer
         /// <summary>
         /// 用来查找下一页 continuation 的文本
         /// </summary>
-        internal string serialize()
+        internal string GetLoadMoreWidgetHtml()
         {
             return loadMoreWidgetHtml ?? string.Empty;
         }
@@ -62,7 +62,7 @@ namespace YouViewer
         /// <summary>
         /// 本页的条目
         /// </summary>
-        internal string serializeUrlObject()
+        internal string GetContentHtml()
         {
             return contentHtml;
         }

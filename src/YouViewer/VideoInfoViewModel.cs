@@ -295,7 +295,7 @@ namespace YouViewer {
 			Status = "Waiting";
 			RetryCount = 0;
 			Progress = 0;
-			CanDelete = false == false;
+			CanDelete = true;
 			Index = index;
 		}
 
@@ -309,7 +309,7 @@ namespace YouViewer {
 			Status = "Waiting";
 			RetryCount = 0;
 			Progress = 0;
-			CanDelete = false == false;
+			CanDelete = true;
 		}
 
 		private string saveTo;
