@@ -13,12 +13,10 @@ namespace Downloads
     internal static class PlaylistLoader
     {
         internal static async Task<List<PlaylistItem>> GetPlaylistAsync(string sUrl) {
-            string retString=String.Empty;
-            retString=await query.QueryWebPageAsync(sUrl);
+            string retString=await query.QueryWebPageAsync(sUrl);
             string urlString=retString;
             while (true) {
-                Regex re;
-                re = new Regex(@"""continuationCommand"":{""token"":""(?<URL>.*?)=""",RegexOptions.Multiline,TimeSpan.FromMilliseconds(500));
+                Regex re = new Regex(@"""continuationCommand"":{""token"":""(?<URL>.*?)=""",RegexOptions.Multiline,TimeSpan.FromMilliseconds(500));
                 Match match=null;
                 string URL=string.Empty;
                 try {
@@ -27,7 +25,7 @@ namespace Downloads
                     {
                         URL=match.Groups["URL"].Value.Trim(); 
                     }
-                }catch(System.Text.RegularExpressions.RegexMatchTimeoutException ex) {
+                }catch(System.Text.RegularExpressions.RegexMatchTimeoutException) {
                 }
                 if (URL == "")
                 {
@@ -42,19 +40,17 @@ namespace Downloads
                     urlString=jsonObject.GetLoadMoreWidgetHtml();
                     retString=retString+jsonObject.GetContentHtml();
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                 }
             }
             return ItemListParser.ParseItems(retString);
         }
         internal static List<PlaylistItem> FetchAllItems(string sUrl){
-            string retString=String.Empty;
-            retString=query.QueryWebPage(sUrl);
+            string retString=query.QueryWebPage(sUrl);
             string urlString=retString;
             while (true) {
-                Regex re;
-                re = new Regex(@"""continuationCommand"":{""token"":""(?<URL>.*?)=""",RegexOptions.Multiline,TimeSpan.FromMilliseconds(500));
+                Regex re = new Regex(@"""continuationCommand"":{""token"":""(?<URL>.*?)=""",RegexOptions.Multiline,TimeSpan.FromMilliseconds(500));
                 Match match=null;
                 string URL=string.Empty;
                 try {
@@ -63,7 +59,7 @@ namespace Downloads
                     {
                         URL=match.Groups["URL"].Value.Trim(); 
                     }
-                }catch(System.Text.RegularExpressions.RegexMatchTimeoutException ex) {
+                }catch(System.Text.RegularExpressions.RegexMatchTimeoutException) {
                 }
                 if (URL == "")
                 {
@@ -78,7 +74,7 @@ namespace Downloads
                     urlString=jsonObject.GetLoadMoreWidgetHtml();
                     retString=retString+jsonObject.GetContentHtml();
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                 }
             }
